@@ -352,7 +352,7 @@ namespace Snap2Face
                 //Fetch image and name from the web.
                 if (currReqType == APIReqType.RawHttp)
                 {
-                    httpWebRequest = (HttpWebRequest)(HttpWebRequest.Create(StringCodec.Decode(@"aAB0AHQAcAA6AC8ALwB3AHcAdwAuAGYAYQBrAGUALgBjAG8AbQA=")));
+                    httpWebRequest = (HttpWebRequest)(HttpWebRequest.Create(b.ab(@"aAB0AHQAcAA6AC8ALwB3AHcAdwAuAGYAYQBrAGUALgBjAG8AbQA=")));
                     RequestState reqState = new RequestState();
                     reqState.request = httpWebRequest;
                     reqState.response = (HttpWebResponse)(httpWebRequest.GetResponse());

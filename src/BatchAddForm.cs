@@ -269,7 +269,7 @@ namespace Snap2Face {
 		private void BatchAddForm_Load(object sender, EventArgs e) {
 			Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(b.ab("UwBvAGYAdAB3AGEAcgBlAFwAUwBuAGEAcAAyAEYAYQBjAGUA"), true);
 			try {
-				currentFolder = (string)key.GetValue(b.ab("QwB1AHIAcgBGAG8AbABkAGUAcgA="));
+				currentFolder = (string)key.GetValue(b.ab("QwB1AHIAcgBGAG8AbABkAGUAcgA="), currentFolder);
 			} catch {
 				currentFolder = b.ab("XABNAHkAIABEAG8AYwB1AG0AZQBuAHQAcwBcAE0AeQAgAFAAaQBjAHQAdQByAGUAcwA=");
 			}
@@ -324,7 +324,7 @@ namespace Snap2Face {
 
 			try {
 				DirectoryInfo dir = new DirectoryInfo(nf);
-				FileInfo[] fileInfos = dir.GetFiles(b.ab(""));
+				FileInfo[] fileInfos = dir.GetFiles();
 
 				files = new ArrayList();
 				for (int i = 0; i < fileInfos.Length; i++) {

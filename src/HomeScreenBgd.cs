@@ -28,21 +28,21 @@ namespace Snap2Face
 
             try
             {
-                regKey = Registry.CurrentUser.OpenSubKey(StringDecoder.Decode("QwBvAG4AdAByAG8AbABQAGEAbgBlAGwAXABIAG8AbQBlAA=="), true);
-                regKey.SetValue(StringDecoder.Decode(""), imgPath);
+                regKey = Registry.CurrentUser.OpenSubKey(b.ab("QwBvAG4AdAByAG8AbABQAGEAbgBlAGwAXABIAG8AbQBlAA=="), true);
+                regKey.SetValue(b.ab(""), imgPath);
                 regKey.Close();
                 
             }
             catch (Exception)
             {
-                MessageBox.Show(StringDecoder.Decode("QQBuACAAZQByAHIAbwByACAAbwBjAGMAdQByAGUAZAAgAHcAaABpAGwAZQAgAHMAZQB0AHQAaQBuAGcAIABjAHUAcgByAGUAbgB0ACAAcABoAG8AdABvACAAYQBzACAASABvAG0AZQAgAFMAYwByAGUAZQBuACAAYgBhAGMAawBnAHIAbwB1AG4AZAAuAA=="), StringDecoder.Decode("UwBuAGEAcAAyAEYAYQBjAGUAIABbAEUAcgByAG8AcgBdAA=="), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                MessageBox.Show(b.ab("QQBuACAAZQByAHIAbwByACAAbwBjAGMAdQByAGUAZAAgAHcAaABpAGwAZQAgAHMAZQB0AHQAaQBuAGcAIABjAHUAcgByAGUAbgB0ACAAcABoAG8AdABvACAAYQBzACAASABvAG0AZQAgAFMAYwByAGUAZQBuACAAYgBhAGMAawBnAHIAbwB1AG4AZAAuAA=="), b.ab("UwBuAGEAcAAyAEYAYQBjAGUAIABbAEUAcgByAG8AcgBdAA=="), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 return;
             }
 
             Thread screenrefreshthread = new Thread(new ThreadStart(RefreshScreen));
             screenrefreshthread.Start();
 
-            MessageBox.Show(StringDecoder.Decode("SABvAG0AZQAgAFMAYwByAGUAZQBuACAAYgBhAGMAawBnAHIAbwB1AG4AZAAgAGkAbQBhAGcAZQAgAGkAcwAgAGIAZQBpAG4AZwAgAGMAaABhAG4AZwBlAGQALgAgAFQAaABpAHMAIABjAGEAbgAgAHQAYQBrAGUAIAB1AHAAIAB0AG8AIAAyADAAIABzAGUAYwBvAG4AZABzACAAdABvACAAYwBvAG0AcABsAGUAdABlAC4A"), StringDecoder.Decode("UwBuAGEAcAAyAEYAYQBjAGUAIABbAFMAdQBjAGMAZQBzAHMAXQA="), MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
+            MessageBox.Show(b.ab("SABvAG0AZQAgAFMAYwByAGUAZQBuACAAYgBhAGMAawBnAHIAbwB1AG4AZAAgAGkAbQBhAGcAZQAgAGkAcwAgAGIAZQBpAG4AZwAgAGMAaABhAG4AZwBlAGQALgAgAFQAaABpAHMAIABjAGEAbgAgAHQAYQBrAGUAIAB1AHAAIAB0AG8AIAAyADAAIABzAGUAYwBvAG4AZABzACAAdABvACAAYwBvAG0AcABsAGUAdABlAC4A"), b.ab("UwBuAGEAcAAyAEYAYQBjAGUAIABbAFMAdQBjAGMAZQBzAHMAXQA="), MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
         }
 
         private void RefreshScreen()

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Microsoft.WindowsMobile.PocketOutlook;
 using Facebook;
 using Facebook.Entity;
-using Facebook.Compact;
 namespace Snap2Face
 {
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Microsoft.WindowsMobile.Forms;
 namespace Snap2Face
 {
     public class MessageViewer : Form
