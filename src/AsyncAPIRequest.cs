@@ -188,32 +188,32 @@ namespace Snap2Face
             // The photo request carries its own callback and parameters, so several can be in
             // flight at once.
             GetPhotosRequest r = new GetPhotosRequest(gpd, userId, albumId, ps, size);
+            // The request is added before its thread starts, since the worker scans gprs for the
+            // first request that has not started.
+            gprs.Add(r);
             lockThread = false;
             Thread t = StartRequestThread();
             r.thread = t;
-            // The request is added after its thread starts. The worker scans gprs for the first
-            // request that has not started.
-            gprs.Add(r);
         }
         public void NewRequest(APIReqType wrt, GetPhotosDelegate gpd, string userId, Collection<Album> albs, PictureSize size)
         {
             while (!lockThread) { Thread.Sleep(100); }          //Else the current thread might be aborted before passing the request information to the new thread.
             currentReqType = wrt;
             GetPhotosRequest r = new GetPhotosRequest(gpd, userId, albs, size);
+            gprs.Add(r);
             lockThread = false;
             Thread t = StartRequestThread();
             r.thread = t;
-            gprs.Add(r);
         }
         public void NewRequest(APIReqType wrt, GetPhotosDelegate gpd, string userId, Collection<Uri> uris, PictureSize size)
         {
             while (!lockThread) { Thread.Sleep(100); }          //Else the current thread might be aborted before passing the request information to the new thread.
             currentReqType = wrt;
             GetPhotosRequest r = new GetPhotosRequest(gpd, userId, uris, size);
+            gprs.Add(r);
             lockThread = false;
             Thread t = StartRequestThread();
             r.thread = t;
-            gprs.Add(r);
         }
         public void NewRequest(APIReqType wrt, GetPhotosDelegate gpd, string userId, string albumId, Photo p, PictureSize size)
         {
@@ -241,10 +241,10 @@ namespace Snap2Face
                 }
             }
             GetPhotosRequest r = new GetPhotosRequest(gpd, userId, albumId, p, size);
+            gprs.Add(r);
             lockThread = false;
             Thread t = StartRequestThread();
             r.thread = t;
-            gprs.Add(r);
         }
         public void NewRequest(APIReqType wrt, GetBigPhotosDelegate gbpd, string userId, string albumId, Photo p, PictureSize size)
         {
@@ -264,10 +264,10 @@ namespace Snap2Face
                 }
             }
             GetPhotosRequest r = new GetPhotosRequest(gbpd, userId, albumId, p, size);
+            gprs.Add(r);
             lockThread = false;
             Thread t = StartRequestThread();
             r.thread = t;
-            gprs.Add(r);
         }
         public void NewRequest(APIReqType wrt, GetFriendsDelegate gfd)
         {
