@@ -66,25 +66,19 @@ namespace Snap2Face.Tests
 
         /// <summary>
         /// Runs call; each modal form that opens meanwhile (a dialog or a message box) is handed to
-        /// answer, which closes it. Returns the titles of the forms answered.
+        /// answer, which closes it.
         /// </summary>
-        public static List<string> Answering(Action<Form> answer, Action call)
+        public static void Answering(Action<Form> answer, Action call)
         {
-            List<string> seen = new List<string>();
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 200;
             timer.Tick += delegate
             {
-                foreach (Form f in new List<Form>(OpenModals()))
-                {
-                    seen.Add(f.Text);
-                    answer(f);
-                }
+                foreach (Form f in new List<Form>(OpenModals())) answer(f);
             };
             timer.Start();
             try { call(); }
             finally { timer.Stop(); }
-            return seen;
         }
 
         static IEnumerable<Form> OpenModals()
