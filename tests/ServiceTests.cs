@@ -19,13 +19,12 @@ namespace Snap2Face.Tests
         string dir = Helpers.NewService();
         AsyncAPIRequest aar = new AsyncAPIRequest(new FacebookService());
 
-        AsyncAPIRequest Connected()
+        void Connected()
         {
             AarResult result = null;
             aar.NewRequest(APIReqType.ConnectToFacebook, new ConnectToFacebookDelegate(ar => result = ar));
             Helpers.Pump(() => result != null);
             Assert.Equal(AarResultCode.Success, result.code);
-            return aar;
         }
 
         [Fact]
