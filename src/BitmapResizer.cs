@@ -167,7 +167,7 @@ namespace Snap2Face
 						imagingFactory.CreateBitmapFromImage(pImage,(UInt32)(aspectRatio * size.Height),(UInt32)size.Height,imgInfo.PixelFormat,OpenNETCF.Drawing.Imaging.InterpolationHint.InterpolationHintDefault,out pBitmapImage);
 				}
 				catch {return null;}
-				string s=path+ ""; // Convert to JPEG.
+				string s=path+ b.ab("NABGAEIA"); // Convert to JPEG.
 				ImageUtils.IBitmapImageToBitmap(pBitmapImage).Save(s,System.Drawing.Imaging.ImageFormat.Jpeg);
 				return new FileInfo(s);
 			}

@@ -107,6 +107,8 @@ namespace Snap2Face.Tests
             Assert.Contains(new Size(604, 453), sizes);
             Assert.Contains(new Size(300, 200), sizes);
             Assert.Equal(3, mf.LoadMyAlbums()[0].Size);
+            using (Image img = Image.FromFile(Path.Combine(pics, "big.jpg"))) Assert.Equal(new Size(1600, 1200), img.Size);
+            Assert.Equal(2, Directory.GetFiles(pics).Length);
         }
 
         [Fact]
