@@ -17,6 +17,7 @@ namespace Snap2Face
         public int currPhotoIndex = 0;
 
         private Form form;
+        private Control[] header;
         private ShowThumbsDelegate showThumbs;
         private HighlightThumbDelegate highlightThumb;
         private ThumbClickDelegate thumbClick;
@@ -31,6 +32,8 @@ namespace Snap2Face
             showThumbs = std;
             highlightThumb = htd;
             thumbClick = tcd;
+            header = new Control[form.Controls.Count];
+            form.Controls.CopyTo(header, 0);
             vs.ValueChanged += new EventHandler(ScrollHandler);
             form.Controls.Add(vs);
             Application.AddMessageFilter(this);
@@ -77,9 +80,15 @@ namespace Snap2Face
             if (n > 0) highlightThumb();
         }
 
+        /// <summary>
+        /// Lays the items out again, then brings what lies above Bounds among the form's own
+        /// controls (its header) back in front of them.
+        /// </summary>
         private void ScrollHandler(object sender, EventArgs e)
         {
             showThumbs();
+            foreach (Control c in header)
+                if (c.Bottom <= bounds.Y) c.BringToFront();
         }
 
         private void Select(int index)

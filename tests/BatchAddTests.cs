@@ -81,6 +81,21 @@ namespace Snap2Face.Tests
         }
 
         [Fact]
+        public void TheHeaderStaysInFrontOfScrolledThumbnails()
+        {
+            for (int i = 0; i < 8; i++) Helpers.Jpeg(Path.Combine(pics, i + ".jpg"), 32, 24, Color.Green);
+            BatchAddForm baf = Open(Helpers.StartConnected());
+            baf.Controls.OfType<VScrollBar>().Single().Value = 60;
+            foreach (string name in new[] { "bABhAGIAZQBsAEYAbwBsAGQAZQByAE4AYQBtAGUA", "bABhAGIAZQBsAFAAaABvAHQAbwBOAHUAbQA=" })
+            {
+                Control label = baf.Controls[name];
+                List<Control> over = baf.Controls.Cast<Control>().Where(c => c != label && c.Bounds.IntersectsWith(label.Bounds)).ToList();
+                Assert.NotEmpty(over);
+                Assert.All(over, c => Assert.True(baf.Controls.GetChildIndex(label) < baf.Controls.GetChildIndex(c)));
+            }
+        }
+
+        [Fact]
         public void CheckedPhotosAreDownsizedAndUploadedWithTheCaption()
         {
             Helpers.Jpeg(Path.Combine(pics, "big.jpg"), 1600, 1200, Color.Red);
