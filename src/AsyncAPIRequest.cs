@@ -42,7 +42,7 @@ namespace Snap2Face
         private Collection<string> gfiUids;
         /// <summary>
         /// Holds pending and running photo requests. A request is removed once it finishes or
-        /// fails.
+        /// fails. Each use locks it, since the workers remove requests while the caller adds them.
         /// </summary>
         private Collection<GetPhotosRequest> gprs;                              //The requests for getting album images.
         private Collection<FileInfo> ufPs;
@@ -57,7 +57,8 @@ namespace Snap2Face
         private bool aborted = false;
         /// <summary>
         /// Handoff flag between NewRequest and the worker thread. NewRequest sets it false before
-        /// starting a thread, and ProcessRequest sets it true once it has copied the request type.
+        /// starting a thread, and ProcessRequest sets it true once it has copied the request's type,
+        /// parameters and callbacks.
         /// A new request waits until then.
         /// </summary>
         private bool lockThread = true;
@@ -133,8 +134,8 @@ namespace Snap2Face
             while (!lockThread) { Thread.Sleep(100); }          //Else the current thread might be aborted before passing the request information to the new thread.
             currentReqType = wrt;
             getUserInfoCallback = guid;
-            // The shared fields hold only the latest request's parameters. They are read by the
-            // worker after the handoff.
+            // The shared fields hold only the latest request's parameters. The worker copies them
+            // before the handoff.
             currentUid = null;              //Not passed a certain user Id => Get information from that user that is logged in.
             lockThread = false;
             StartRequestThread();
@@ -181,7 +182,7 @@ namespace Snap2Face
             currentReqType = wrt;
             // Requests are matched by album id only, so a second request for the same album is
             // dropped silently and gets no callback.
-            foreach (GetPhotosRequest gpr in gprs)              //Filter: Don't accept any new requests that are already executed
+            lock (gprs) foreach (GetPhotosRequest gpr in gprs)  //Filter: Don't accept any new requests that are already executed
             {
                 if (gpr.gprAid == albumId) { return; }
             }
@@ -190,7 +191,7 @@ namespace Snap2Face
             GetPhotosRequest r = new GetPhotosRequest(gpd, userId, albumId, ps, size);
             // The request is added before its thread starts, since the worker scans gprs for the
             // first request that has not started.
-            gprs.Add(r);
+            lock (gprs) gprs.Add(r);
             lockThread = false;
             Thread t = StartRequestThread();
             r.thread = t;
@@ -200,7 +201,7 @@ namespace Snap2Face
             while (!lockThread) { Thread.Sleep(100); }          //Else the current thread might be aborted before passing the request information to the new thread.
             currentReqType = wrt;
             GetPhotosRequest r = new GetPhotosRequest(gpd, userId, albs, size);
-            gprs.Add(r);
+            lock (gprs) gprs.Add(r);
             lockThread = false;
             Thread t = StartRequestThread();
             r.thread = t;
@@ -210,7 +211,7 @@ namespace Snap2Face
             while (!lockThread) { Thread.Sleep(100); }          //Else the current thread might be aborted before passing the request information to the new thread.
             currentReqType = wrt;
             GetPhotosRequest r = new GetPhotosRequest(gpd, userId, uris, size);
-            gprs.Add(r);
+            lock (gprs) gprs.Add(r);
             lockThread = false;
             Thread t = StartRequestThread();
             r.thread = t;
@@ -221,7 +222,7 @@ namespace Snap2Face
             // cnt counts the by-photo requests still in gprs.
             int cnt = 0;
             currentReqType = wrt;
-            foreach (GetPhotosRequest gpr in gprs)              //Filter: Don't accept any new requests that are already executed
+            lock (gprs) foreach (GetPhotosRequest gpr in gprs)  //Filter: Don't accept any new requests that are already executed
             {
                 if (gpr.type == GetPhotosRequestType.ByPhoto)
                 {
@@ -241,7 +242,7 @@ namespace Snap2Face
                 }
             }
             GetPhotosRequest r = new GetPhotosRequest(gpd, userId, albumId, p, size);
-            gprs.Add(r);
+            lock (gprs) gprs.Add(r);
             lockThread = false;
             Thread t = StartRequestThread();
             r.thread = t;
@@ -252,7 +253,7 @@ namespace Snap2Face
             currentReqType = wrt;
             // This is a duplicate check by photo id only. Big-photo requests are never aborted for
             // the parallel limit.
-            foreach (GetPhotosRequest gpr in gprs)              //Filter: Don't accept any new requests that are already executed
+            lock (gprs) foreach (GetPhotosRequest gpr in gprs)  //Filter: Don't accept any new requests that are already executed
             {
                 if (gpr.type == GetPhotosRequestType.ByPhoto)
                 {
@@ -264,7 +265,7 @@ namespace Snap2Face
                 }
             }
             GetPhotosRequest r = new GetPhotosRequest(gbpd, userId, albumId, p, size);
-            gprs.Add(r);
+            lock (gprs) gprs.Add(r);
             lockThread = false;
             Thread t = StartRequestThread();
             r.thread = t;
@@ -329,10 +330,24 @@ namespace Snap2Face
         }
         private void ProcessRequest()
         {
-            // The type is copied before lockThread is released, because the next NewRequest may
-            // overwrite currentReqType as soon as the flag is set.
+            // The type, parameters and callbacks are copied before lockThread is released, because
+            // the next NewRequest may overwrite the fields as soon as the flag is set. The locals
+            // shadow the fields.
             APIReqType currReqType = currentReqType;
-            lockThread = true;
+            string currentUid = this.currentUid, currentAid = this.currentAid, currentMsg = this.currentMsg;
+            Extended_Permissions currentPerm = this.currentPerm;
+            Collection<string> gfiUids = this.gfiUids;
+            RawHttpDelegate rawHttpCallback = this.rawHttpCallback;
+            ConnectToFacebookDelegate connectToFacebookCallback = this.connectToFacebookCallback;
+            LogOffDelegate logOffCallback = this.logOffCallback;
+            GetUserInfoDelegate getUserInfoCallback = this.getUserInfoCallback;
+            GetNotificationsDelegate getNotificationsCallback = this.getNotificationsCallback;
+            GetPhotoAlbumDelegate getPhotoAlbumCallback = this.getPhotoAlbumCallback;
+            GetPhotoAlbumsDelegate getPhotoAlbumsCallback = this.getPhotoAlbumsCallback;
+            GetFriendsDelegate getFriendsCallback = this.getFriendsCallback;
+            UploadPhotoDelegate upPCallback = this.upPCallback;
+            SetStatusDelegate ssCallback = this.ssCallback;
+            HasPermissionDelegate hasPermCallback = this.hasPermCallback;
             //Create the web request.
             HttpWebRequest httpWebRequest;
             // This starts as an empty placeholder, so the catch blocks can read gpr.type even when
@@ -344,9 +359,12 @@ namespace Snap2Face
             int gfupIdx = 0;
             string gpaUid = null;
             string gpaAid = null;
-            Collection<FileInfo> uphFs = null;
-            string uphCaption = null;
-            Album uphAlb = null;
+            // These locals shadow the fields, so a later NewRequest cannot change the files, album
+            // or caption mid-upload.
+            Collection<FileInfo> uphFs = ufPs;
+            string uphCaption = this.uphCaption;
+            Album uphAlb = this.uphAlb;
+            lockThread = true;
             try
             {
                 //Fetch image and name from the web.
@@ -422,19 +440,22 @@ namespace Snap2Face
                     // This takes the first request not yet started, which need not be the one
                     // whose NewRequest launched this thread. If all requests are taken, the thread
                     // exits and leaves done unset.
-                    for (i = 0; i < gprs.Count; i++)
+                    lock (gprs)
                     {
-                        if (gprs[i].started == false)
+                        for (i = 0; i < gprs.Count; i++)
                         {
-                            found = true;
-                            break;
+                            if (gprs[i].started == false)
+                            {
+                                found = true;
+                                break;
+                            }
                         }
+                        if (!found) { return; }
+                        gpr = gprs[i];
+                        // Marking the request started, under the lock, stops other worker threads
+                        // from picking it up too.
+                        gpr.started = true;
                     }
-                    if (!found) { return; }
-                    gpr = gprs[i];
-                    // Marking the request started stops other worker threads from picking it up
-                    // too.
-                    gpr.started = true;
                     if (gpr.type == GetPhotosRequestType.ByAlbum)
                     {
                         ps = gpr.gprPs;
@@ -500,7 +521,7 @@ namespace Snap2Face
                             gpr.GetPhotosCallback(gpr.gprUid, gpr.gprAid, null, new AarResult(AarResultCode.Success, null));
                     }
                     done = true;
-                    gprs.Remove(gpr);
+                    lock (gprs) gprs.Remove(gpr);
                 }
                 else if (currReqType == APIReqType.GetFriends)
                 {
@@ -544,11 +565,6 @@ namespace Snap2Face
                 }
                 else if (currReqType == APIReqType.UploadPhoto)
                 {
-                    uphFs = ufPs;
-                    // These locals shadow the fields, so a later NewRequest cannot change the
-                    // album or caption mid-upload.
-                    uphCaption = this.uphCaption;
-                    uphAlb = this.uphAlb;
                     int i = 0;
                     foreach (FileInfo f in uphFs)
                     {
@@ -618,7 +634,7 @@ namespace Snap2Face
                         gpr.GetPhotosCallback(gpr.gprUid, null, null, new AarResult(AarResultCode.ExceptionWeb, e));
                     else
                         gpr.GetPhotosCallback(gpr.gprUid, gpr.gprAid, null, new AarResult(AarResultCode.ExceptionWeb, e));
-                    gprs.Remove(gpr);
+                    lock (gprs) gprs.Remove(gpr);
                 }
                 else if (currReqType == APIReqType.GetFriends)
                 {
@@ -676,7 +692,7 @@ namespace Snap2Face
                         gpr.GetPhotosCallback(gpr.gprUid, null, null, new AarResult(AarResultCode.ExceptionFacebook, e));
                     else
                         gpr.GetPhotosCallback(gpr.gprUid, gpr.gprAid, null, new AarResult(AarResultCode.ExceptionFacebook, e));
-                    gprs.Remove(gpr);
+                    lock (gprs) gprs.Remove(gpr);
                 }
                 else if (currReqType == APIReqType.GetFriends)
                 {
@@ -732,7 +748,7 @@ namespace Snap2Face
                         gpr.GetPhotosCallback(gpr.gprUid, null, null, new AarResult(AarResultCode.ExceptionAbort, e));
                     else
                         gpr.GetPhotosCallback(gpr.gprUid, gpr.gprAid, null, new AarResult(AarResultCode.ExceptionAbort, e));
-                    gprs.Remove(gpr);
+                    lock (gprs) gprs.Remove(gpr);
                 }
                 else if (currReqType == APIReqType.GetFriends)
                 {

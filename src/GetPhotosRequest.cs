@@ -25,7 +25,7 @@ namespace Snap2Face
         public bool started = false;
         public Thread thread;
 
-        private int tick = 0;
+        private static int tick = 0;
 
         public GetPhotosDelegate GetPhotosCallback;
         public GetBigPhotosDelegate GetBigPhotosCallback;

@@ -124,6 +124,7 @@ namespace Snap2Face.Tests
 
             Assert.Equal(new[] { "a1:a1_1:80", "end" },
                 GetPhotos(d => aar.NewRequest(APIReqType.GetPhotos, d, "u1", "a1", ps[0], PictureSize.Small)));
+            Assert.NotEqual(new GetPhotosRequest(null, "u1", "a1", ps, PictureSize.Small).key, new GetPhotosRequest(null, "u1", "a1", ps, PictureSize.Small).key);
         }
 
         [Fact]
@@ -201,6 +202,15 @@ namespace Snap2Face.Tests
             aar.NewRequest(APIReqType.UploadPhoto, upd, new Album { AlbumId = "none" }, files, "");
             Helpers.Pump(() => done.Count == 3);
             Assert.Equal(-1, done[2]);
+
+            // A second upload asked for while the first runs leaves the first its album and callback.
+            List<string> first = new List<string>(), second = new List<string>();
+            ManualResetEvent secondDone = new ManualResetEvent(false);
+            aar.NewRequest(APIReqType.UploadPhoto, (al, i, ar) => { lock (first) first.Add(al.AlbumId + i); secondDone.WaitOne(5000); }, new Album { AlbumId = "a1" }, files, "");
+            aar.NewRequest(APIReqType.UploadPhoto, (al, i, ar) => { lock (second) second.Add(al.AlbumId + i); secondDone.Set(); }, new Album { AlbumId = "none" }, files, "");
+            Helpers.Pump(() => first.Count + second.Count == 3);
+            Assert.Equal(new[] { "a10", "a11" }, first);
+            Assert.Equal(new[] { "none-1" }, second);
         }
 
         [Fact]
