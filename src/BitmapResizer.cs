@@ -122,16 +122,19 @@ namespace Snap2Face
 		{			
 			ImagingFactory imagingFactory = new OpenNETCF.Drawing.Imaging.ImagingFactoryClass();
 			IImage pImage;			
-			imagingFactory.CreateImageFromStream(new StreamOnFile(path),out pImage);									
-			OpenNETCF.Drawing.Imaging.ImageInfo imgInfo;
-			pImage.GetImageInfo(out imgInfo);
-			//only support for 16, 24 or 32 bpp bitmaps
-			if((int)imgInfo.PixelFormat != 0x21005 && (int)imgInfo.PixelFormat != 0x21006 && (int)imgInfo.PixelFormat != 0x21808 && (int)imgInfo.PixelFormat != 0x22009)			
-				return null;
+			using(StreamOnFile stream=new StreamOnFile(path))
+			{
+				imagingFactory.CreateImageFromStream(stream,out pImage);
+				OpenNETCF.Drawing.Imaging.ImageInfo imgInfo;
+				pImage.GetImageInfo(out imgInfo);
+				//only support for 16, 24 or 32 bpp bitmaps
+				if((int)imgInfo.PixelFormat != 0x21005 && (int)imgInfo.PixelFormat != 0x21006 && (int)imgInfo.PixelFormat != 0x21808 && (int)imgInfo.PixelFormat != 0x22009)			
+					return null;
 			
-			IBitmapImage pBitmapImage;			
-			imagingFactory.CreateBitmapFromImage(pImage,(UInt32)size.Width,(UInt32)size.Height,imgInfo.PixelFormat,OpenNETCF.Drawing.Imaging.InterpolationHint.InterpolationHintDefault,out pBitmapImage);
-			return ImageUtils.IBitmapImageToBitmap(pBitmapImage);
+				IBitmapImage pBitmapImage;			
+				imagingFactory.CreateBitmapFromImage(pImage,(UInt32)size.Width,(UInt32)size.Height,imgInfo.PixelFormat,OpenNETCF.Drawing.Imaging.InterpolationHint.InterpolationHintDefault,out pBitmapImage);
+				return ImageUtils.IBitmapImageToBitmap(pBitmapImage);
+			}
 		}
 
 		/// <summary>
@@ -145,34 +148,38 @@ namespace Snap2Face
 		{			
 			ImagingFactory imagingFactory = new OpenNETCF.Drawing.Imaging.ImagingFactoryClass();
 			IImage pImage;			
-			imagingFactory.CreateImageFromStream(new StreamOnFile(path),out pImage);
-			
-			OpenNETCF.Drawing.Imaging.ImageInfo imgInfo;
-			pImage.GetImageInfo(out imgInfo);
-			//only support for 16, 24 or 32 bpp bitmaps
-			if((int)imgInfo.PixelFormat != 0x21005 && (int)imgInfo.PixelFormat != 0x21006 && (int)imgInfo.PixelFormat != 0x21808 && (int)imgInfo.PixelFormat != 0x22009)			
-				return null;
-			
-			//Return null if size already smaller than required						
-			if(imgInfo.Width>size.Width*1.2 || imgInfo.Height>size.Height*1.2)
+			using(StreamOnFile stream=new StreamOnFile(path))
 			{
-				IBitmapImage pBitmapImage;		
-				float aspectRatio=(float) imgInfo.Width/(float)imgInfo.Height;
-				try
+				imagingFactory.CreateImageFromStream(stream,out pImage);
+			
+				OpenNETCF.Drawing.Imaging.ImageInfo imgInfo;
+				pImage.GetImageInfo(out imgInfo);
+				//only support for 16, 24 or 32 bpp bitmaps
+				if((int)imgInfo.PixelFormat != 0x21005 && (int)imgInfo.PixelFormat != 0x21006 && (int)imgInfo.PixelFormat != 0x21808 && (int)imgInfo.PixelFormat != 0x22009)			
+					return null;
+			
+				//Return null if size already smaller than required						
+				if(imgInfo.Width>size.Width*1.2 || imgInfo.Height>size.Height*1.2)
 				{
-					//resize while taking care of aspect ratio
-					if(aspectRatio>1)
-						imagingFactory.CreateBitmapFromImage(pImage,(UInt32)size.Width,(UInt32)(size.Width/aspectRatio),imgInfo.PixelFormat,OpenNETCF.Drawing.Imaging.InterpolationHint.InterpolationHintDefault,out pBitmapImage);
-					else
-						imagingFactory.CreateBitmapFromImage(pImage,(UInt32)(aspectRatio * size.Height),(UInt32)size.Height,imgInfo.PixelFormat,OpenNETCF.Drawing.Imaging.InterpolationHint.InterpolationHintDefault,out pBitmapImage);
+					IBitmapImage pBitmapImage;		
+					float aspectRatio=(float) imgInfo.Width/(float)imgInfo.Height;
+					try
+					{
+						//resize while taking care of aspect ratio
+						if(aspectRatio>1)
+							imagingFactory.CreateBitmapFromImage(pImage,(UInt32)size.Width,(UInt32)(size.Width/aspectRatio),imgInfo.PixelFormat,OpenNETCF.Drawing.Imaging.InterpolationHint.InterpolationHintDefault,out pBitmapImage);
+						else
+							imagingFactory.CreateBitmapFromImage(pImage,(UInt32)(aspectRatio * size.Height),(UInt32)size.Height,imgInfo.PixelFormat,OpenNETCF.Drawing.Imaging.InterpolationHint.InterpolationHintDefault,out pBitmapImage);
+					}
+					catch {return null;}
+					string s=path+ b.ab("NABGAEIA"); // Convert to JPEG.
+					using(Bitmap bmp=ImageUtils.IBitmapImageToBitmap(pBitmapImage))
+						bmp.Save(s,System.Drawing.Imaging.ImageFormat.Jpeg);
+					return new FileInfo(s);
 				}
-				catch {return null;}
-				string s=path+ b.ab("NABGAEIA"); // Convert to JPEG.
-				ImageUtils.IBitmapImageToBitmap(pBitmapImage).Save(s,System.Drawing.Imaging.ImageFormat.Jpeg);
-				return new FileInfo(s);
+				else
+					return null;
 			}
-			else
-				return null;
 		}
 	}
 }

@@ -69,6 +69,13 @@ namespace Snap2Face
             if (textBoxCaption.Text == b.ab("QQBkAGQAIABwAGgAbwB0AG8AIABjAGEAcAB0AGkAbwBuACAAaABlAHIAZQA=")) textBoxCaption.Text = "";
         }
 
+        protected override void OnClosed(EventArgs e)
+        {
+            // The preview is read from the file being uploaded; disposing it lets the file go.
+            if (pictureBoxPreview.Image != null) pictureBoxPreview.Image.Dispose();
+            base.OnClosed(e);
+        }
+
         private void menuItemOK_Click(object sender, EventArgs e)
         {
             this.DialogResult = DialogResult.OK;

@@ -1,6 +1,7 @@
 // Stand-in for the device's imaging library (OpenNETCF.Drawing.Imaging over the imaging COM
 // factory), which can't be had here: it hands on to System.Drawing. ImageInfo.PixelFormat carries
-// System.Drawing's values; a file that is no picture reads as PixelFormat.Undefined.
+// System.Drawing's values; a file that is no picture reads as PixelFormat.Undefined. A StreamOnFile
+// holds its file open until it is disposed, and an image reads its pixels from that stream.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -32,19 +33,25 @@ namespace OpenNETCF.Drawing.Imaging
         void CreateBitmapFromImage(IImage image, uint width, uint height, PixelFormat pixelFormat, InterpolationHint hints, out IBitmapImage bitmap);
     }
 
-    public class StreamOnFile
+    public class StreamOnFile : IDisposable
     {
-        public readonly string Path;
+        public readonly FileStream Stream;
 
         public StreamOnFile(string path)
         {
-            Path = path;
+            Stream = File.OpenRead(path);
+        }
+
+        public void Dispose()
+        {
+            Stream.Close();
         }
     }
 
     internal class BitmapImage : IImage, IBitmapImage
     {
         public Bitmap Bitmap;
+        public StreamOnFile Source;
         public ImageInfo Info;
 
         public void GetImageInfo(out ImageInfo info)
@@ -58,14 +65,14 @@ namespace OpenNETCF.Drawing.Imaging
         public void CreateImageFromStream(StreamOnFile stream, out IImage image)
         {
             BitmapImage bi = new BitmapImage();
+            bi.Source = stream;
             try
             {
-                using (Image img = Image.FromStream(new MemoryStream(File.ReadAllBytes(stream.Path))))
+                using (Image img = Image.FromStream(stream.Stream))
                 {
                     bi.Info.PixelFormat = img.PixelFormat;
                     bi.Info.Width = (uint)img.Width;
                     bi.Info.Height = (uint)img.Height;
-                    bi.Bitmap = new Bitmap(img);
                 }
             }
             catch (ArgumentException)
@@ -78,7 +85,9 @@ namespace OpenNETCF.Drawing.Imaging
         public void CreateBitmapFromImage(IImage image, uint width, uint height, PixelFormat pixelFormat, InterpolationHint hints, out IBitmapImage bitmap)
         {
             BitmapImage bi = new BitmapImage();
-            bi.Bitmap = new Bitmap(((BitmapImage)image).Bitmap, (int)width, (int)height);
+            Stream source = ((BitmapImage)image).Source.Stream;
+            source.Position = 0;
+            using (Image img = Image.FromStream(source)) bi.Bitmap = new Bitmap(img, (int)width, (int)height);
             bitmap = bi;
         }
     }

@@ -31,6 +31,7 @@ namespace Snap2Face.Tests
             Assert.Null(BitmapResizer.ResizeBitmap(small, new Size(604, 604)));
             Assert.Null(BitmapResizer.ResizeBitmap(text, new Size(604, 604)));
             Assert.Null(BitmapResizer.ResizeBitmap(gray, new Size(604, 604)));
+            using (new FileStream(wide, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
         }
 
         [Fact]
