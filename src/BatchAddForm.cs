@@ -305,6 +305,7 @@ namespace Snap2Face {
 
 			if (thumbs != null) {
 				foreach(PictureBox thumb in thumbs) {
+					if (thumb.Image != placeholderBitmap) thumb.Image.Dispose();
 					thumb.Dispose();
 				}
 				thumbs.Clear();
@@ -368,9 +369,12 @@ namespace Snap2Face {
 			}
 			Cursor.Current = Cursors.Default;
 
-			GetThumbnailCallbackDelegate thumbnailHandler = new GetThumbnailCallbackDelegate(GetThumbnailCallback);
+			// The last folder's job is stopped, and a thumbnail it had already handed on is dropped.
+			BitmapResizer resizer = null;
+			GetThumbnailCallbackDelegate thumbnailHandler = delegate(int index, Bitmap bm) { if (resizer == bitmapResizer) GetThumbnailCallback(index, bm); else if (bm != null) bm.Dispose(); };
 
-			bitmapResizer = new BitmapResizer(this, files, new Size(64, 48), thumbnailHandler);
+			if (bitmapResizer != null) bitmapResizer.Stop();
+			bitmapResizer = resizer = new BitmapResizer(this, files, new Size(64, 48), thumbnailHandler);
 			bitmapResizer.Start();
 			prevHighlightIndex = -1;
 
@@ -591,8 +595,8 @@ namespace Snap2Face {
 
 				ResizeBitmapCallbackDelegate resizeHandler = new ResizeBitmapCallbackDelegate(ResizeBitmapCallback);
 
-				bitmapResizer = new BitmapResizer(this, selectedFiles, new Size(604, 604), resizeHandler);
-				bitmapResizer.Start();
+				BitmapResizer uploadResizer = new BitmapResizer(this, selectedFiles, new Size(604, 604), resizeHandler);
+				uploadResizer.Start();
 
 				waitControl.Show(b.ab("UAByAGUAcABhAHIAaQBuAGcAIABwAGgAbwB0AG8AcwAgAHQAbwAgAHUAcABsAG8AYQBkAA=="));
 			}
@@ -654,12 +658,12 @@ namespace Snap2Face {
 
 					selectedAlbumIndex = targetForm.comboBoxAlbums.SelectedIndex;
 
-					if (albums[selectedAlbumIndex].Size + selectedIndices.Count > 60) {
+					if (albums[selectedAlbumIndex].Size + uploadFiles.Count > 60) {
 						MessageBox.Show(b.ab("RQBhAGMAaAAgAEYAYQBjAGUAYgBvAG8AawAgAGEAbABiAHUAbQAgAGMAYQBuACAAaABvAGwAZAAgAHUAcAAgAHQAbwAgADYAMAAgAHAAaABvAHQAbwBzAC4AIABUAGgAZQAgAGMAaABvAHMAZQBuACAAYQBsAGIAdQBtACAAZABvAGUAcwAgAG4AbwB0ACAAaABhAHYAZQAgAGUAbgBvAHUAZwBoACAAcgBvAG8AbQAgAGYAbwByACAAYQBsAGwAIAB0AGgAZQAgAHAAaABvAHQAbwBzACAAeQBvAHUAIABzAGUAbABlAGMAdABlAGQALgAgAFAAbABlAGEAcwBlACAAZQBpAHQAaABlAHIAIABzAGUAbABlAGMAdAAgAGEAIABkAGkAZgBmAGUAcgBlAG4AdAAgAGEAbABiAHUAbQAsACAAYwByAGUAYQB0AGUAIABhACAAbgBlAHcAIABhAGwAYgB1AG0ALAAgAG8AcgAgAHIAZQBkAHUAYwBlACAAdABoAGUAIABuAHUAbQBiAGUAcgAgAG8AZgAgAHAAaABvAHQAbwBzACAAdABvACAAdQBwAGwAbwBhAGQALgA="),
 							b.ab("UwBuAGEAcAAyAEYAYQBjAGUAIABbAEUAcgByAG8AcgBdAA=="), MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 					} else {
 						key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(b.ab("UwBvAGYAdAB3AGEAcgBlAFwAUwBuAGEAcAAyAEYAYQBjAGUA"), true);
-						if (selectedAlbumIndex > 0) key.SetValue(b.ab(""), albums[selectedAlbumIndex].AlbumId);
+						if (selectedAlbumIndex >= 0) key.SetValue(b.ab(""), albums[selectedAlbumIndex].AlbumId);
 						key.Close();
 
 						UploadPhotoDelegate uploadHandler = new UploadPhotoDelegate(UploadPhotoCallback);
@@ -720,6 +724,7 @@ namespace Snap2Face {
 
 		private void menuItemClearAll_Click(object sender, EventArgs e) {
 			ClearSelection();
+			labelNumSelected.Text = selectedCount.ToString(CultureInfo.InvariantCulture) + b.ab("IABwAGgAbwB0AG8AcwAgAHMAZQBsAGUAYwB0AGUAZAA=");
 		}
 
 		private void menuItemSelectAll_Click(object sender, EventArgs e) {
@@ -731,6 +736,7 @@ namespace Snap2Face {
 				x++;
 			}
 			selectedCount = x;
+			labelNumSelected.Text = selectedCount.ToString(CultureInfo.InvariantCulture) + b.ab("IABwAGgAbwB0AG8AcwAgAHMAZQBsAGUAYwB0AGUAZAA=");
 		}
 
 		private void menuItemMenu_Popup(object sender, EventArgs e) {

@@ -127,18 +127,45 @@ namespace Snap2Face.Tests
         }
 
         [Fact]
-        public void MoreThanSixtyCheckedAreRefused()
+        public void AFolderLoadedWhileThumbnailsAreMadeGetsOnlyItsOwn()
+        {
+            for (int i = 0; i < 6; i++) Helpers.Jpeg(Path.Combine(pics, i + ".jpg"), 2000, 1500, Color.Red);
+            string blue = Helpers.NewDir();
+            for (int i = 0; i < 6; i++) Helpers.Jpeg(Path.Combine(blue, i + ".jpg"), 64, 48, Color.Blue);
+            BatchAddForm baf = Open(Helpers.StartConnected());
+            baf.GetMyPictures(blue);
+            Helpers.Pump(() => Thumbs(baf).Count(pb => Center(pb).B > 200) == 6);
+            DateTime end = DateTime.Now.AddSeconds(3);
+            while (DateTime.Now < end) Application.DoEvents();
+            Assert.Equal(6, Thumbs(baf).Count(pb => Center(pb).B > 200));
+        }
+
+        [Fact]
+        public void MoreThanSixtyCheckedOrInTheAlbumAreRefused()
         {
             for (int i = 0; i < 61; i++) Helpers.Jpeg(Path.Combine(pics, i + ".jpg"), 8, 6, Color.Green);
+            string album = Path.Combine(service, "albums", "a1"), two = Helpers.NewDir();
+            for (int i = 2; i < 60; i++) Helpers.Jpeg(Path.Combine(album, "a1_" + i + ".jpg"), 8, 6, Color.Green);
+            for (int i = 0; i < 2; i++) Helpers.Jpeg(Path.Combine(two, i + ".jpg"), 8, 6, Color.Green);
             BatchAddForm baf = Open(Helpers.StartConnected());
             List<string> seen = new List<string>();
-            Helpers.Answering(f => { seen.Add(f.Text); f.Close(); }, () =>
+            Helpers.Answering(f =>
+            {
+                seen.Add(f.Text);
+                if (f is ChangeTargetAlbumForm) f.Menu.MenuItems[seen.Count == 2 ? 0 : 1].PerformClick();
+                else f.Close();
+            }, () =>
             {
                 Menu(baf, 1, 0);
                 Menu(baf, 0);
-                Helpers.Pump(() => seen.Count > 0);
+                Helpers.Pump(() => seen.Count == 1);
+                baf.GetMyPictures(two);
+                Menu(baf, 1, 0);
+                Menu(baf, 0);
+                Helpers.Pump(() => seen.Count == 4);
             });
-            Assert.Equal(new[] { Error }, seen);
+            Assert.Equal(new[] { Error, "Upload to album", Error, "Upload to album" }, seen);
+            Assert.Equal(59, Directory.GetFiles(album, "*.jpg").Length);
         }
 
         [Fact]
