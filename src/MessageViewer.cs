@@ -148,6 +148,12 @@ namespace Snap2Face
                 components.Dispose();
             }
             base.Dispose(disposing);
+            if (disposing)
+            {
+                font_bold.Dispose();
+                font_regular.Dispose();
+                font_italic.Dispose();
+            }
         }
 
         private void InitializeComponent()
