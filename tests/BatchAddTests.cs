@@ -136,7 +136,7 @@ namespace Snap2Face.Tests
             baf.GetMyPictures(blue);
             Helpers.Pump(() => Thumbs(baf).Count(pb => Center(pb).B > 200) == 6);
             DateTime end = DateTime.Now.AddSeconds(3);
-            while (DateTime.Now < end) Application.DoEvents();
+            Helpers.Pump(() => DateTime.Now >= end);
             Assert.Equal(6, Thumbs(baf).Count(pb => Center(pb).B > 200));
         }
 
