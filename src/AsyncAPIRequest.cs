@@ -408,8 +408,7 @@ namespace Snap2Face
                 {
                     gpaAid = currentAid;
                     gpaUid = currentUid;
-                    Collection<Photo> photos = new Collection<Photo>();
-                    photos = fbService.GetPhotos(gpaAid);
+                    Collection<Photo> photos = fbService.GetPhotos(gpaAid);
                     // Here the callback runs before done is set, unlike most branches.
                     getPhotoAlbumCallback(gpaUid, gpaAid, photos, new AarResult(AarResultCode.Success, null));
                     done = true;
@@ -462,12 +461,7 @@ namespace Snap2Face
                     }
                     else if (gpr.type == GetPhotosRequestType.ByCover)
                     {
-                        Collection<string> aids = new Collection<string>();
-                        foreach (string aid in gpr.coverIds)
-                        {
-                            aids.Add(aid);
-                        }
-                        ps = fbService.GetPhotos(aids);
+                        ps = fbService.GetPhotos(gpr.coverIds);
                     }
                     else if (gpr.type == GetPhotosRequestType.ByPhoto)
                     {
@@ -496,12 +490,11 @@ namespace Snap2Face
                         int idx = 0;
                         foreach (Photo p in ps)
                         {
-                            Photo p1 = p;
                             Image img;
                             // Reading the picture property here happens before the callback. img
                             // itself is not passed on.
-                            if (gpr.pSize == PictureSize.Small) img = p1.PictureSmall;
-                            else img = p1.PictureBig;
+                            if (gpr.pSize == PictureSize.Small) img = p.PictureSmall;
+                            else img = p.PictureBig;
                             if (gpr.type == GetPhotosRequestType.ByCover)
                             {
                                 // For cover requests, the album id is taken by position, so aids
@@ -541,10 +534,9 @@ namespace Snap2Face
                         // batch is fetched one by one. Users that return nothing are skipped.
                         if (us1Batch.Count != us1BatchIds.Count)       //GetFriends may return the wrong number of results => retry.
                         {
-                            Collection<User> us2 = new Collection<User>();
                             foreach (string uid in us1BatchIds)
                             {
-                                us2 = fbService.GetUserInfo(uid);
+                                Collection<User> us2 = fbService.GetUserInfo(uid);
                                 if (us2.Count > 0)
                                 {
                                     us.Add(us2[0]);
@@ -555,8 +547,7 @@ namespace Snap2Face
                         {
                             foreach (User u in us1Batch)
                             {
-                                User u1 = u;
-                                us.Add(u1);
+                                us.Add(u);
                             }
                         }
                     }

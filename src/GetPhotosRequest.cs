@@ -74,7 +74,6 @@ namespace Snap2Face
             pSize = size;
 
             gprUid = userId;
-            links = new Collection<Uri>();
             links = uris;
 
             key = tick++ + "";
