@@ -128,7 +128,7 @@ namespace Snap2Face
 				OpenNETCF.Drawing.Imaging.ImageInfo imgInfo;
 				pImage.GetImageInfo(out imgInfo);
 				//only support for 16, 24 or 32 bpp bitmaps
-				if((int)imgInfo.PixelFormat != 0x21005 && (int)imgInfo.PixelFormat != 0x21006 && (int)imgInfo.PixelFormat != 0x21808 && (int)imgInfo.PixelFormat != 0x22009)			
+				if(imgInfo.PixelFormat != System.Drawing.Imaging.PixelFormat.Format16bppRgb555 && imgInfo.PixelFormat != System.Drawing.Imaging.PixelFormat.Format16bppRgb565 && imgInfo.PixelFormat != System.Drawing.Imaging.PixelFormat.Format24bppRgb && imgInfo.PixelFormat != System.Drawing.Imaging.PixelFormat.Format32bppRgb)			
 					return null;
 			
 				IBitmapImage pBitmapImage;			
@@ -155,14 +155,14 @@ namespace Snap2Face
 				OpenNETCF.Drawing.Imaging.ImageInfo imgInfo;
 				pImage.GetImageInfo(out imgInfo);
 				//only support for 16, 24 or 32 bpp bitmaps
-				if((int)imgInfo.PixelFormat != 0x21005 && (int)imgInfo.PixelFormat != 0x21006 && (int)imgInfo.PixelFormat != 0x21808 && (int)imgInfo.PixelFormat != 0x22009)			
+				if(imgInfo.PixelFormat != System.Drawing.Imaging.PixelFormat.Format16bppRgb555 && imgInfo.PixelFormat != System.Drawing.Imaging.PixelFormat.Format16bppRgb565 && imgInfo.PixelFormat != System.Drawing.Imaging.PixelFormat.Format24bppRgb && imgInfo.PixelFormat != System.Drawing.Imaging.PixelFormat.Format32bppRgb)			
 					return null;
 			
 				//Return null if size already smaller than required						
 				if(imgInfo.Width>size.Width*1.2 || imgInfo.Height>size.Height*1.2)
 				{
 					IBitmapImage pBitmapImage;		
-					float aspectRatio=(float) imgInfo.Width/(float)imgInfo.Height;
+					float aspectRatio=(float) imgInfo.Width/imgInfo.Height;
 					try
 					{
 						//resize while taking care of aspect ratio
