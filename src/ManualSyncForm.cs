@@ -17,7 +17,7 @@ namespace Snap2Face
         private MenuItem menuItemCancel;
         private Label label1;
         private Label label2;
-        private ComboBox c_FriendsCombo;
+        private ComboBox c_ContactsCombo;
         private Label label4;
         private Label label3;
         int storedHeight = 0x14;
@@ -35,7 +35,7 @@ namespace Snap2Face
             label1.Font = font_regular;
             label2.Font = font_regular;
             label4.Font = font_regular;
-            c_FriendsCombo.Font = font_regular;
+            c_ContactsCombo.Font = font_regular;
 
             label3.Size = new Size(this.ClientSize.Width - (0x14 << density), storedHeight << density);
             label3.Location = new Point(3, 0x00 << density);
@@ -46,21 +46,21 @@ namespace Snap2Face
             label2.Location = new Point(0x00 << density, label1.Location.Y + label1.Size.Height + 0x1E);
             label4.Size = new Size(0x5A << density, storedHeight << density);
             label4.Location = new Point(0x00 << density, label2.Location.Y + label2.Size.Height + 0x1E);
-            c_FriendsCombo.Size = new Size(((this.ClientSize.Width - label4.Size.Width) - label4.Location.X) - (0x14 << density), 0x14 << density);
-            c_FriendsCombo.Location = new Point(0x5C << density, label4.Location.Y);
+            c_ContactsCombo.Size = new Size(((this.ClientSize.Width - label4.Size.Width) - label4.Location.X) - (0x14 << density), storedHeight << density);
+            c_ContactsCombo.Location = new Point(0x5C << density, label4.Location.Y);
             foreach (Contact c in session.Contacts.Items)
             {
-                c_FriendsCombo.Items.Add(c.FirstName + b.ab("IAA=") + c.LastName);
+                c_ContactsCombo.Items.Add(c.FirstName + b.ab("IAA=") + c.LastName);
             }
-            if (c_FriendsCombo.Items.Count > 0)
+            if (c_ContactsCombo.Items.Count > 0)
             {
-                c_FriendsCombo.SelectedIndex = 0;
+                c_ContactsCombo.SelectedIndex = 0;
             }
         }
 
         public int GetResult()
         {
-            return c_FriendsCombo.SelectedIndex;
+            return c_ContactsCombo.SelectedIndex;
         }
 
         private void MenuItemCancel_Click(object sender, EventArgs e)
@@ -91,7 +91,7 @@ namespace Snap2Face
             this.menuItemCancel = new MenuItem();
             this.label1 = new Label();
             this.label2 = new Label();
-            this.c_FriendsCombo = new ComboBox();
+            this.c_ContactsCombo = new ComboBox();
             this.label4 = new Label();
             this.label3 = new Label();
             this.SuspendLayout();
@@ -127,13 +127,13 @@ namespace Snap2Face
             this.label2.Text = b.ab("");
             this.label2.TextAlign = ContentAlignment.TopCenter;
             // 
-            // c_FriendsCombo
+            // c_ContactsCombo
             // 
-            this.c_FriendsCombo.BackColor = Color.Beige;
-            this.c_FriendsCombo.Location = new Point(127, 110);
-            this.c_FriendsCombo.Name = b.ab("YwBvAG0AYgBvAEIAbwB4AEMAbwBuAHQAYQBjAHQAcwA=");
-            this.c_FriendsCombo.Size = new Size(110, 22);
-            this.c_FriendsCombo.TabIndex = 4;
+            this.c_ContactsCombo.BackColor = Color.Beige;
+            this.c_ContactsCombo.Location = new Point(127, 110);
+            this.c_ContactsCombo.Name = b.ab("YwBvAG0AYgBvAEIAbwB4AEMAbwBuAHQAYQBjAHQAcwA=");
+            this.c_ContactsCombo.Size = new Size(110, 22);
+            this.c_ContactsCombo.TabIndex = 4;
             // 
             // label4
             // 
@@ -158,7 +158,7 @@ namespace Snap2Face
             this.ClientSize = new Size(240, 268);
             this.Controls.Add(this.label3);
             this.Controls.Add(this.label4);
-            this.Controls.Add(this.c_FriendsCombo);
+            this.Controls.Add(this.c_ContactsCombo);
             this.Controls.Add(this.label2);
             this.Controls.Add(this.label1);
             this.Menu = this.mainMenu1;
