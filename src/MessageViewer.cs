@@ -31,41 +31,41 @@ namespace Snap2Face
             font_italic = new Font(this.Font.Name, fontSize, FontStyle.Italic);
 
             int density = (this.ClientSize.Width >= 480) ? 1 : 0;
-            Label toLabel = new Label();
-            toLabel.Text = b.ab("RgByAG8AbQA=");
-            toLabel.Font = font_bold;
-            base.Controls.Add(toLabel);
+            Label fromLabel = new Label();
+            fromLabel.Text = b.ab("RgByAG8AbQA=");
+            fromLabel.Font = font_bold;
+            base.Controls.Add(fromLabel);
 
-            toLabel.Size = new Size(60 << density, 0x14 << density);
-            toLabel.Location = new Point(5, 5);
+            fromLabel.Size = new Size(60 << density, 0x14 << density);
+            fromLabel.Location = new Point(5, 5);
 
             Label senderLabel = new Label();
-            senderLabel.Size = new Size(this.ClientSize.Width - toLabel.Size.Width - (0x14 << density), 0x14 << density);
+            senderLabel.Size = new Size(this.ClientSize.Width - fromLabel.Size.Width - (0x14 << density), 0x14 << density);
             senderLabel.Text = this.ss.Shorten(im.cim.from, senderLabel.Size.Width);
             senderLabel.Font = font_regular;
             base.Controls.Add(senderLabel);
-            senderLabel.Location = new Point(toLabel.Location.X + toLabel.Size.Width, toLabel.Location.Y);
+            senderLabel.Location = new Point(fromLabel.Location.X + fromLabel.Size.Width, fromLabel.Location.Y);
+
+            Label toLabel = new Label();
+            toLabel.Text = b.ab("VABvAA==");
+            toLabel.Font = font_bold;
+            base.Controls.Add(toLabel);
+            toLabel.Size = new Size(60 << density, 0x14 << density);
+            toLabel.Location = new Point(fromLabel.Location.X, fromLabel.Location.Y + fromLabel.Size.Height);
 
             Label toLabel2 = new Label();
-            toLabel2.Text = b.ab("VABvAA==");
-            toLabel2.Font = font_bold;
+            toLabel2.Size = new Size(this.ClientSize.Width - toLabel.Size.Width - (0x14 << density), 0x14 << density);
+            toLabel2.Text = this.ss.Shorten(im.cim.to, toLabel2.Size.Width);
+            toLabel2.Font = font_regular;
             base.Controls.Add(toLabel2);
-            toLabel2.Size = new Size(60 << density, 0x14 << density);
-            toLabel2.Location = new Point(toLabel.Location.X, toLabel.Location.Y + toLabel.Size.Height);
-
-            Label toLabel2_2 = new Label();
-            toLabel2_2.Size = new Size(this.ClientSize.Width - toLabel2.Size.Width - (0x14 << density), 0x14 << density);
-            toLabel2_2.Text = this.ss.Shorten(im.cim.to, toLabel2_2.Size.Width);
-            toLabel2_2.Font = font_regular;
-            base.Controls.Add(toLabel2_2);
-            toLabel2_2.Location = new Point(toLabel2.Location.X + toLabel2.Size.Width, toLabel2.Location.Y);
+            toLabel2.Location = new Point(toLabel.Location.X + toLabel.Size.Width, toLabel.Location.Y);
 
             Label whenLabel = new Label();
             whenLabel.Text = b.ab("VwBoAGUAbgA=");
             whenLabel.Font = font_bold;
             base.Controls.Add(whenLabel);
             whenLabel.Size = new Size(60 << density, 0x14 << density);
-            whenLabel.Location = new Point(toLabel.Location.X, toLabel2.Location.Y + toLabel2.Size.Height);
+            whenLabel.Location = new Point(fromLabel.Location.X, toLabel.Location.Y + toLabel.Size.Height);
 
             Label whenLabel2 = new Label();
             whenLabel2.Size = new Size(this.ClientSize.Width - whenLabel.Size.Width - (0x14 << density), 0x14 << density);
@@ -79,7 +79,7 @@ namespace Snap2Face
             subjectLabel.Font = font_bold;
             base.Controls.Add(subjectLabel);
             subjectLabel.Size = new Size(60 << density, 0x14 << density);
-            subjectLabel.Location = new Point(toLabel.Location.X, whenLabel.Location.Y + whenLabel.Size.Height);
+            subjectLabel.Location = new Point(fromLabel.Location.X, whenLabel.Location.Y + whenLabel.Size.Height);
 
             Label subjectLabel2 = new Label();
             subjectLabel2.Size = new Size(this.ClientSize.Width - subjectLabel.Size.Width - (0x14 << density), 0x14 << density);
@@ -93,7 +93,7 @@ namespace Snap2Face
             messageLabel.Font = font_bold;
             base.Controls.Add(messageLabel);
             messageLabel.Size = new Size(60 << density, 0x14 << density);
-            messageLabel.Location = new Point(toLabel.Location.X, subjectLabel.Location.Y + subjectLabel.Size.Height);
+            messageLabel.Location = new Point(fromLabel.Location.X, subjectLabel.Location.Y + subjectLabel.Size.Height);
 
             TextBox messageLabel2 = new TextBox();
             messageLabel2.Text = im.messageBody;
@@ -103,7 +103,7 @@ namespace Snap2Face
             base.Controls.Add(messageLabel2);
             
             messageLabel2.Size = new Size(this.ClientSize.Width - (0x23 << density), 0x50 << density);
-            messageLabel2.Location = new Point(toLabel.Location.X + 10, messageLabel.Location.Y + messageLabel.Size.Height);
+            messageLabel2.Location = new Point(fromLabel.Location.X + 10, messageLabel.Location.Y + messageLabel.Size.Height);
             messageLabel2.ReadOnly = true;
             
             int pos = messageLabel2.Location.Y + messageLabel2.Size.Height;
@@ -115,7 +115,7 @@ namespace Snap2Face
                 separatorLabel.Font = font_bold;
                 base.Controls.Add(separatorLabel);
                 separatorLabel.Size = new Size(this.ClientSize.Width - (0x23 << density), 0x14 << density);
-                separatorLabel.Location = new Point(toLabel.Location.X, messageLabel2.Location.Y + messageLabel2.Size.Height);
+                separatorLabel.Location = new Point(fromLabel.Location.X, messageLabel2.Location.Y + messageLabel2.Size.Height);
                 pos += separatorLabel.Size.Height;
                 foreach (PrevInboxMessage pim in im.pims)
                 {
@@ -124,7 +124,7 @@ namespace Snap2Face
                     senderNameTimeLabel.Font = font_regular;
                     base.Controls.Add(senderNameTimeLabel);
                     senderNameTimeLabel.Size = new Size(this.ClientSize.Width - (0x23 << density), 0x14 << density);
-                    senderNameTimeLabel.Location = new Point(toLabel.Location.X + 10, pos);
+                    senderNameTimeLabel.Location = new Point(fromLabel.Location.X + 10, pos);
                     pos += senderNameTimeLabel.Size.Height;
 
                     TextBox pmessageLabel2 = new TextBox();
@@ -134,7 +134,7 @@ namespace Snap2Face
                     pmessageLabel2.ScrollBars = ScrollBars.Vertical;
                     base.Controls.Add(pmessageLabel2);
                     pmessageLabel2.Size = new Size(this.ClientSize.Width - (0x23 << density), 0x28 << density);
-                    pmessageLabel2.Location = new Point(toLabel.Location.X + 10, pos);
+                    pmessageLabel2.Location = new Point(fromLabel.Location.X + 10, pos);
                     pmessageLabel2.ReadOnly = true;
                     pos += pmessageLabel2.Size.Height;
                 }
