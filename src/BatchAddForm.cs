@@ -100,7 +100,7 @@ namespace Snap2Face {
 
 			System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
 			System.Reflection.AssemblyName assemblyName = assembly.GetName();
-			placeholderBitmap = new System.Drawing.Bitmap(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(assemblyName.Name + b.ab("")));
+			placeholderBitmap = new System.Drawing.Bitmap(assembly.GetManifestResourceStream(assemblyName.Name + b.ab("")));
 
 			photoPanel = new PhotoPanelView(this, showThumbsHandler, highlightThumbHandler, thumbClickHandler, null, null, nudgePhotoHandler, null, FormType.BatchAddForm, fontSize);
 			photoPanel.SetItemSize(new Size(64, 48));
@@ -588,7 +588,7 @@ namespace Snap2Face {
 			} else {
 				selectedFiles = new ArrayList();
 				foreach (int index in selectedIndices) {
-					selectedFiles.Add((FileInfo)files[index]);
+					selectedFiles.Add(files[index]);
 				}
 
 				photosToUpload = selectedFiles.Count;
